@@ -109,6 +109,7 @@ public class BallController : MonoBehaviour
         if (balls.Count <= 0 && !MapController.current.hasWon)
         {
             UIManager.current.showPanel("GameOver");
+            Player.current.playedGame();
         }
     }
 }

@@ -61,7 +61,7 @@ public class MapController : MonoBehaviour
             for (int x = 0; x < xSize; x++)
             {
                 // tiles holds each prefab weight times, so this pick is weighted, e.g.
-                // One_Armour_Tile comes up 14 times in 43.
+                // One_Armour_Tile comes up 14 times in 42.
                 int rnd = Random.Range(0, tiles.Count);
                 GameObject ball = Instantiate(tiles[rnd], new Vector3(tilew * 0.5f + x * tilew, y * ((float)baseYSize / ySize), 0), Quaternion.identity);
                 numTiles++;
@@ -133,6 +133,7 @@ public class MapController : MonoBehaviour
         {
             UIManager.current.showPanel("Win");
             hasWon = true;
+            Player.current.playedGame(true);
         }
     }
 
