@@ -70,14 +70,14 @@ public static class Host
         }
     }
 
-    // Turns every ball downwards, as a miss would, and runs frames until none is left.
+    // Turns every ball downwards, as a miss would, and runs frames until none is left (or 100 s pass).
     public static void Miss()
     {
         foreach (Ball ball in Object.FindObjectsOfType<Ball>())
         {
             ball.GetComponent<Rigidbody2D>().velocity = new Vector2(0, -1);
         }
-        for (int left = BallController.current.balls.Count; left > 0; Frames(1))
+        for (int left = BallController.current.balls.Count, frame = 0; left > 0 && frame < 5000; frame++, Frames(1))
         {
             while (left > BallController.current.balls.Count)
             {

@@ -61,13 +61,20 @@ public class JobTests
     [Fact]
     public void ArmourStepsDownInPlace()
     {
-        Host.Hit(Spawn("Three_Armour_Tile"));
+        GameObject armour = Spawn("Three_Armour_Tile");
+        // Left as the last tile, it must take three hits to win.
+        for (Tile other; (other = Object.FindObjectsOfType<Tile>().FirstOrDefault(t => t.gameObject != armour)) != null; )
+        {
+            Host.Hit(other.gameObject);
+        }
+        Host.Hit(armour);
         Assert.Equal(Effect("Two_Armour_Tile"), GameObject.Find(Spot).GetComponent<Tile>().onCollision);
         Host.Hit(GameObject.Find(Spot));
         Assert.Null(GameObject.Find(Spot).GetComponent<Tile>().onCollision);
+        Assert.False(MapController.current.hasWon);
         Host.Hit(GameObject.Find(Spot));
         Assert.Null(GameObject.Find(Spot));
-        Assert.False(MapController.current.hasWon);
+        Assert.True(MapController.current.hasWon);
     }
 
     [Fact]
