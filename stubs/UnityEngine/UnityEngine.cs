@@ -76,6 +76,9 @@ namespace UnityEngine
 
         public bool activeSelf => active;
 
+        // Active and in the scene: what the engine wakes and steps.
+        internal bool alive => active && inScene;
+
         public void SetActive(bool value)
         {
             active = value;
@@ -107,7 +110,7 @@ namespace UnityEngine
         {
             foreach (Component component in components.ToList())
             {
-                if (active && inScene && !component.awoken)
+                if (alive && !component.awoken)
                 {
                     component.awoken = true;
                     Call(component, "Awake");
@@ -189,7 +192,7 @@ namespace UnityEngine
             Step(alive, "Update");
         }
 
-        static bool Live(Component component) => component.gameObject.inScene && component.gameObject.active;
+        static bool Live(Component component) => component.gameObject.alive;
 
         static void Step(List<Component> alive, string method)
         {
