@@ -63,16 +63,16 @@ public class MapController : MonoBehaviour
                 // tiles holds each prefab weight times, so this pick is weighted, e.g.
                 // One_Armour_Tile comes up 14 times in 42.
                 int rnd = Random.Range(0, tiles.Count);
-                GameObject ball = Instantiate(tiles[rnd], new Vector3(tilew * 0.5f + x * tilew, y * ((float)baseYSize / ySize), 0), Quaternion.identity);
+                GameObject newTile = Instantiate(tiles[rnd], new Vector3(tilew * 0.5f + x * tilew, y * ((float)baseYSize / ySize), 0), Quaternion.identity);
                 numTiles++;
                 // The delegate is copied explicitly because Instantiate does not carry over a
                 // plain field that holds a lambda.
-                ball.GetComponent<Tile>().onCollision = tiles[rnd].GetComponent<Tile>().onCollision;
-                ball.transform.localScale = new Vector3(tilew / 2.0f, tileh, 1.0f);
-                ball.name = "Tile_" + x + "_"+y;
-                newTiles[y, x] = ball;
-                ball.SetActive(true);
-                ball.transform.SetParent(this.transform);
+                newTile.GetComponent<Tile>().onCollision = tiles[rnd].GetComponent<Tile>().onCollision;
+                newTile.transform.localScale = new Vector3(tilew / 2.0f, tileh, 1.0f);
+                newTile.name = "Tile_" + x + "_"+y;
+                newTiles[y, x] = newTile;
+                newTile.SetActive(true);
+                newTile.transform.SetParent(this.transform);
             }
         }
 
@@ -85,13 +85,13 @@ public class MapController : MonoBehaviour
             {
                 if (newTiles[y, x] != null)
                 {
-                    GameObject ball = Instantiate(newTiles[y, x], new Vector3(-x * tilew - tilew*0.5f, y * ((float)baseYSize / ySize), 0), Quaternion.identity);
+                    GameObject newTile = Instantiate(newTiles[y, x], new Vector3(-x * tilew - tilew*0.5f, y * ((float)baseYSize / ySize), 0), Quaternion.identity);
                     numTiles++;
-                    ball.transform.localScale = new Vector3(tilew / 2.0f, tileh, 1.0f);
-                    ball.GetComponent<Tile>().onCollision = newTiles[y, x].GetComponent<Tile>().onCollision;
-                    ball.name = "Tile_" + -x + "_" + y;
-                    ball.SetActive(true);
-                    ball.transform.SetParent(this.transform);
+                    newTile.transform.localScale = new Vector3(tilew / 2.0f, tileh, 1.0f);
+                    newTile.GetComponent<Tile>().onCollision = newTiles[y, x].GetComponent<Tile>().onCollision;
+                    newTile.name = "Tile_" + -x + "_" + y;
+                    newTile.SetActive(true);
+                    newTile.transform.SetParent(this.transform);
                 }
             }
         }
@@ -102,15 +102,15 @@ public class MapController : MonoBehaviour
     // used to add new tiles at runtime e.g by having one tile split into two new onces on collision
     public void spawnTile(GameObject tile, Vector3 position)
     {
-        GameObject ball = Instantiate(tile, position, Quaternion.identity);
+        GameObject newTile = Instantiate(tile, position, Quaternion.identity);
         // Spawned tiles count toward numTiles, so an armoured tile splitting into a weaker one
         // keeps the level from being won early.
         numTiles++;
-        ball.transform.localScale = new Vector3(tilew / 2.0f, tileh, 1.0f);
-        ball.GetComponent<Tile>().onCollision = tile.GetComponent<Tile>().onCollision;
-        ball.name = "Tile_" + position.x + "_" + position.y;
-        ball.SetActive(true);
-        ball.transform.SetParent(this.transform);
+        newTile.transform.localScale = new Vector3(tilew / 2.0f, tileh, 1.0f);
+        newTile.GetComponent<Tile>().onCollision = tile.GetComponent<Tile>().onCollision;
+        newTile.name = "Tile_" + position.x + "_" + position.y;
+        newTile.SetActive(true);
+        newTile.transform.SetParent(this.transform);
     }
 
     // called when any tile gets destroyed
@@ -186,16 +186,16 @@ public class MapController : MonoBehaviour
 
         // The prefab is loaded from a Resources folder by this exact name; each template is kept
         // but deactivated so it never appears in play.
-        GameObject bn = Instantiate(Resources.Load(name, typeof(GameObject)) as GameObject);
-        bn.GetComponent<Tile>().onCollision = onCollision;
+        GameObject template = Instantiate(Resources.Load(name, typeof(GameObject)) as GameObject);
+        template.GetComponent<Tile>().onCollision = onCollision;
 
         for(int i = 0; i < weight; i++)
         {
-            tiles.Add(bn);
+            tiles.Add(template);
         }
         // Add throws if the same name is registered twice.
-        tileName.Add(name,bn);        
-        bn.SetActive(false);
+        tileName.Add(name,template);        
+        template.SetActive(false);
 
     }
 
