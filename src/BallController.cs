@@ -41,15 +41,15 @@ public class BallController : MonoBehaviour
 
     public void spawnBall(Vector3 position, Vector3 aim)
     {
-        GameObject bl = Instantiate(ball, position, Quaternion.identity);
-        Rigidbody2D rigBall = bl.GetComponent<Rigidbody2D>();
+        GameObject newBall = Instantiate(ball, position, Quaternion.identity);
+        Rigidbody2D rigBall = newBall.GetComponent<Rigidbody2D>();
         Vector3 direction = (aim - position).normalized;
 
         // Uses the current lerped ballSpeed, so a ball spawned during a speed effect starts at the
         // effect's speed.
         rigBall.velocity = direction * ballSpeed;
         // The dictionary is used as a set; removeBall relies on its count to detect game over.
-        balls[bl] = bl;
+        balls[newBall] = newBall;
     }
 
     private void FixedUpdate()
@@ -70,10 +70,10 @@ public class BallController : MonoBehaviour
 
     public void spawnBall(Vector3 aim)
     {
-        Vector3 worldLeft = Camera.main.ScreenToWorldPoint(new Vector3(Camera.main.pixelWidth, 0, 0));
-        Vector3 worldRight = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0));
+        Vector3 worldRight = Camera.main.ScreenToWorldPoint(new Vector3(Camera.main.pixelWidth, 0, 0));
+        Vector3 worldLeft = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 0));
         
-        float xPosition = Random.Range(worldLeft.x, worldRight.x);
+        float xPosition = Random.Range(worldRight.x, worldLeft.x);
         Vector3 pos = new Vector3(xPosition, -1.0f, 0.0f);
 
         spawnBall(pos, aim);
