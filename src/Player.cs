@@ -48,8 +48,7 @@ public class Player : MonoBehaviour
        
        
         if (timeSinceChangedPad <= 0.0f) {
-            Vector3 size = transform.localScale;
-            if (size.x != baseLenght)
+            if (transform.localScale.x != baseLenght)
             {
                 goalLenght = baseLenght;
             }
